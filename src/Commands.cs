@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.IO;
 using Autodesk.AutoCAD.Runtime;
-using Autodesk.AutoCAD.Colors;
 using Autodesk.AutoCAD.DatabaseServices;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.ApplicationServices;
@@ -249,7 +248,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                                 if (Autodesk.AutoCAD.Internal.DebugUtil.Verify(null != existentProxy))
                                 {
                                     Autodesk.AutoCAD.MacroRecorder.RecorderServices.Instance().TaskDialogUtilities.Error(false,
-                                            string.Format(LocalResources.ACTMACRO_INPLAYBACK, rRes.StringResult));
+                                            string.Format(LocalResources.ACTMACRO_INRECORDING, rRes.StringResult));
                                 }
                             }
                             break;
@@ -555,6 +554,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         /// <summary>
         /// Toggle whether Action Viewer opened
         /// </summary>
+        [CommandMethod(kGroupName, "ACTVIEWER", "ACTVIEWER", CommandFlags.Transparent | CommandFlags.NoActionRecording)]
         public static void ACTVIEWER()
         {
             RecorderModalessWindow.Instance().ToggleWindow();

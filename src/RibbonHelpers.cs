@@ -25,6 +25,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                     && string.Compare(assemName.Name, "AcMr", true) == 0)
                 {
                     RibbonItemFactory.IsAcMrLoaded = true;
+                    UiServices.Instance();
                     return;
                 }
             }

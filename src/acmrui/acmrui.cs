@@ -1,7 +1,6 @@
 using Autodesk.AutoCAD.MacroRecorder;
 using System.Windows;
 using System.Windows.Controls;
-using Autodesk.AutoCAD.Windows;
 using Autodesk.AutoCAD.Internal;
 using Autodesk.AutoCAD.Ribbon;
 using Autodesk.AutoCAD.ApplicationServices;

@@ -321,7 +321,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                     m_idleDisplayStates.Remove(newKey);
                 foreach (KeyValuePair<string, UIDisplayState> pair in m_idleDisplayStates)
                 {
-                    if (pair.Value.UiMacroNode.INode == proxy)
+                    if (pair.Value.UiMacroNode.INode == proxy.Macro)
                     {
                         oldKey = pair.Key;
                         removedState = pair.Value;

@@ -148,6 +148,14 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             return Convert.ToBoolean((int)(pref & Preference.PromptForName));
         }
 
+        /// <summary>
+        /// The tool tip under the given key of the plug-in's resources
+        /// </summary>
+        internal static object GetToolTip(string key)
+        {
+            return Module.Resources[key];
+        }
+
         internal static MenuItem FindContextMenuItem(ContextMenu ctxMenu, MenuItem menuItemToFind)
         {
             MenuItem menuItem;

@@ -75,7 +75,26 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         }
 
         public static readonly DependencyProperty SelectedMacroProperty =
-                DependencyProperty.Register("SelectedMacro", typeof(string), typeof(RecorderComboBoxItem));
+                DependencyProperty.Register("SelectedMacro", typeof(string), typeof(RecorderComboBoxItem),
+                    new PropertyMetadata(null, OnSelectedMacroChanged));
+
+        //
+        // shows the selected macro and tells it: m_uiServices_StateChanged sets the
+        // same name back, which raises no change and so does not come back here
+        //
+        private static void OnSelectedMacroChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            string name = e.NewValue as string;
+            if (null == name || !RibbonItemFactory.IsAcMrLoaded)
+                return;
+            UIDocData docData = UiServices.Instance().GetDocData();
+            if (null == docData || RecordingMode.Recording != docData.Mode)
+                UiServices.Instance().SetDisplayState(UiServices.Instance().RecorderServices.Macros.GetMacro(name, true));
+            UIDisplayState state = UiServices.Instance().GetCurrentDisplayState();
+            UiStateChangeEventArgs ea = new UiStateChangeEventArgs(StateChangeEvent.ComboBoxSelectionChanged, state, state);
+            ea.MoreInfo = name;
+            UiServices.Instance().FireStateChanged(ea);
+        }
 
         #region System setting state event handler
 
