@@ -159,7 +159,7 @@ namespace AcMrHost
             {
                 if (e is TargetInvocationException && null != e.InnerException)
                     e = e.InnerException;
-                m_output.Write(string.Format("\n{0}: {1}", e.GetType().FullName, e.Message));
+                m_output.Write(string.Format("\n{0}: {1}", e.GetType().FullName, e.Message.TrimEnd()));
             }
             Application.RaiseIdle();
             m_output.Write("\nCommand: ");

@@ -210,12 +210,14 @@ namespace AcMrUi.Tests
             Session.Record("Played", "LINE");
             RecordingMode mode = RecordingMode.Idle;
             bool cursor = false;
+            string shown = null;
             NodeModifiedEventHandler handler = delegate(object sender, NodeModifiedEventArgs ea)
             {
                 if (NodeModifiedEventArgs.EventId.NodeAdded != ea.Id)
                     return;
                 mode = Session.DocData.Mode;
                 cursor = null != AcadCursorBitmapUtil.SupplementalCursorBitmap;
+                shown = Session.DisplayedMacro;
             };
             RecorderServices.Instance().NodeModified += handler;
             string output = Session.Run("Played");
@@ -224,6 +226,7 @@ namespace AcMrUi.Tests
             Assert.Contains("LINE", output);
             Assert.Equal(RecordingMode.Playback, mode);
             Assert.True(cursor);
+            Assert.Equal("Played", shown);
             Assert.Equal(RecordingMode.Idle, Session.DocData.Mode);
             Assert.Null(AcadCursorBitmapUtil.SupplementalCursorBitmap);
             Assert.Equal("Played", Session.DisplayedMacro);

@@ -143,9 +143,9 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                ContextMenu contextMenu = null;
+                ContextMenu contextMenu = new ContextMenu();
                 PopulateContextMenu(ref contextMenu);
-                return null != contextMenu && null != AcMrUiUtil.FindContextMenuItem(contextMenu,
+                return null != AcMrUiUtil.FindContextMenuItem(contextMenu,
                     Module.Resources["itemRequestInput"] as MenuItem);
             }
         }

@@ -59,12 +59,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                     text = AskText(tag, null);
                     if (null == text)
                         return;
-                    UserMessageNode messageNode = new UserMessageNode();
-                    messageNode.Message = text;
-                    if (INode == macro)
-                        macro.Children.Add(messageNode);
-                    else
-                        INode.Parent.Children.Insert(INode.Parent.Children.IndexOf(INode) + 1, messageNode);
+                    AcMrUiUtil.AddMessageNode(text, this);
                     break;
 
                 case "itemEditMessage":

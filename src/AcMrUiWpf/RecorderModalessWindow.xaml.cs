@@ -72,7 +72,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             // the tree view item under the mouse
             DependencyObject element = e.OriginalSource as DependencyObject;
             while (null != element && !(element is TreeViewItem))
-                element = VisualTreeHelper.GetParent(element);
+                element = (element is Visual) ? VisualTreeHelper.GetParent(element) : LogicalTreeHelper.GetParent(element);
             TreeViewItem item = element as TreeViewItem;
             IUiNode node = (null == item) ? null : item.DataContext as IUiNode;
             if (null == node)

@@ -1,6 +1,5 @@
 // Stand-in for AutoCAD's Action Recorder engine (AcMr): the recorder of a drawing.
 // Written from AcMrUi's callers; AutoCAD is the host and its AcMr module can't be had here.
-using System;
 using AcAp = Autodesk.AutoCAD.ApplicationServices;
 
 namespace Autodesk.AutoCAD.MacroRecorder

@@ -1,7 +1,6 @@
 // Stand-in for AutoCAD's Action Recorder engine (AcMr): its task dialogs, as command-line
 // messages and Yes/No prompts through the current Editor, its helpers and its messages.
 // Written from AcMrUi's callers; AutoCAD is the host and its AcMr module can't be had here.
-using System;
 using Autodesk.AutoCAD.EditorInput;
 using Autodesk.AutoCAD.Runtime;
 using AcAp = Autodesk.AutoCAD.ApplicationServices;
