@@ -1,8 +1,6 @@
 using System;
 using System.IO;
-using System.Reflection;
 using AcMrHost;
-using Autodesk.AutoCAD.ApplicationServices;
 using Autodesk.AutoCAD.MacroRecorder;
 using Autodesk.AutoCAD.MacroRecorderUi;
 using Xunit;
@@ -17,9 +15,12 @@ namespace AcMrUi.Tests
     internal static class Session
     {
         private static readonly Host s_host;
+        private static readonly string s_folders = Path.Combine(Path.GetTempPath(), "acmrui-tests");
 
         static Session()
         {
+            if (Directory.Exists(s_folders))
+                Directory.Delete(s_folders, true);
             s_host = new Host();
         }
 
@@ -41,7 +42,7 @@ namespace AcMrUi.Tests
             if (Recorder.IsRecording)
                 Run("-ACTSTOP", "*Cancel*");
             RecorderServices.Instance().RecorderFlags = RecorderFlags.None;
-            string folder = Path.Combine(Path.GetTempPath(), "acmrui-tests", Guid.NewGuid().ToString("N"));
+            string folder = Path.Combine(s_folders, Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);
             Run("NEW", "SETVAR ACTUI 6", "SETVAR ACTRECPATH " + folder);
             return folder;

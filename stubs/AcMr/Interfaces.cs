@@ -277,8 +277,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
         public enum EventId
         {
             NodeAdded,
-            NodeRemoved,
-            NodeChanged
+            NodeRemoved
         }
 
         private INode m_node;
