@@ -23,6 +23,7 @@ namespace AcMrUi.Tests
         {
             Session.Reset();
             Assert.True(RibbonItemFactory.IsAcMrLoaded);
+            Assert.True(Session.UiStartedAtLoad);
         }
 
         [Fact]

@@ -22,7 +22,14 @@ namespace AcMrUi.Tests
             if (Directory.Exists(s_folders))
                 Directory.Delete(s_folders, true);
             s_host = new Host();
+            UiStartedAtLoad = null != typeof(UiServices).GetField("m_uiServices",
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
         }
+
+        /// <summary>
+        /// Whether loading the plug-in, AcMr loaded first, started its ui services
+        /// </summary>
+        internal static readonly bool UiStartedAtLoad;
 
         /// <summary>
         /// Runs the lines as typed at the command line; returns what was written.
