@@ -102,9 +102,7 @@ namespace Autodesk.Windows
     [AttributeUsage(AttributeTargets.Method)]
     public class CreateRibbonItemAttribute : Attribute
     {
-        public CreateRibbonItemAttribute(string itemName) { ItemName = itemName; }
-
-        public string ItemName { get; private set; }
+        public CreateRibbonItemAttribute(string itemName) { }
     }
 
     public class RibbonItem : DependencyObject

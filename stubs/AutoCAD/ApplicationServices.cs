@@ -124,7 +124,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         public event DocumentCollectionEventHandler DocumentCreated;
         public event DocumentCollectionEventHandler DocumentActivated;
         public event DocumentCollectionEventHandler DocumentToBeDeactivated;
-        public event DocumentCollectionEventHandler DocumentToBeDestroyed;
         public event DocumentCollectionEventHandler DocumentDestroyed;
 
         internal DocumentCollection() { }
@@ -169,7 +168,6 @@ namespace Autodesk.AutoCAD.ApplicationServices
         {
             if (!m_documents.Contains(doc))
                 return;
-            Raise(DocumentToBeDestroyed, doc);
             if (doc == m_activeDocument)
             {
                 m_activeDocument = null;
