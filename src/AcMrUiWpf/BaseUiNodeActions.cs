@@ -59,7 +59,12 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                     text = AskText(tag, null);
                     if (null == text)
                         return;
-                    AcMrUiUtil.AddMessageNode(text, this);
+                    UserMessageNode messageNode = new UserMessageNode();
+                    messageNode.Message = text;
+                    if (INode == macro)
+                        macro.Children.Add(messageNode);
+                    else
+                        INode.Parent.Children.Add(messageNode);
                     break;
 
                 case "itemEditMessage":
