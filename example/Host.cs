@@ -1,5 +1,5 @@
 // The host's part: a console standing where AutoCAD's command line is. It loads AcMr and the
-// plug-in as AutoCAD loads them, and runs typed commands as DESIGN.md ("The host's part") says.
+// plug-in as AutoCAD loads them, and runs typed commands as the README describes its command line.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,7 +25,6 @@ namespace AcMrHost
         /// The plug-in's commands by their global names, in any case
         /// </summary>
         private static Dictionary<string, MethodInfo> m_commands = null;
-        private static int m_drawingNumber = 0;
 
         private TextWriter m_output = null;
 
@@ -37,7 +36,7 @@ namespace AcMrHost
             lock (m_lock)
             {
                 if (0 == Application.DocumentManager.Count)
-                    Application.DocumentManager.Add(NextDrawingName());
+                    Application.DocumentManager.Add();
                 Directory.CreateDirectory(Application.GetSystemVariable("ACTRECPATH").ToString());
                 if (null == m_commands)
                     LoadModules();
@@ -83,12 +82,6 @@ namespace AcMrHost
             m_commands = commands;
             foreach (IExtensionApplication application in applications)
                 application.Initialize();
-        }
-
-        private static string NextDrawingName()
-        {
-            m_drawingNumber++;
-            return string.Format("Drawing{0}.dwg", m_drawingNumber);
         }
         #endregion
 
@@ -186,7 +179,7 @@ namespace AcMrHost
                     Application.SetSystemVariable(words[1], words[2]);
             }
             else if ("NEW" == name)
-                docs.MdiActiveDocument = docs.Add(NextDrawingName());
+                docs.MdiActiveDocument = docs.Add();
             else if ("CLOSE" == name)
             {
                 if (null != docs.MdiActiveDocument)

@@ -19,6 +19,28 @@ namespace AcMrUi.Tests
         {
         }
 
+        public class HiddenCommandNode : CommandNode, INode
+        {
+            bool INode.Visible { get { return false; } }
+        }
+
+        /// <summary>
+        /// A point given at a prompt, as AutoCAD's recorder records one
+        /// </summary>
+        public class PointNode : Node, IGetPointNode
+        {
+            public string Prompt { get; set; }
+            public ReturnStatus ReturnStatus { get; set; }
+            public InputModes InputMode { get; set; }
+            public bool CanBeRelative { get; set; }
+            public bool Relative { get; set; }
+
+            public string GetValueAsString(bool forDisplay)
+            {
+                return null;
+            }
+        }
+
         [Fact]
         public void UiNodeMapMapsByNodeIdByBaseTypeAndFallsBackToBaseUiNode()
         {
@@ -36,8 +58,7 @@ namespace AcMrUi.Tests
         {
             Session.Reset();
             UiNodeMap map = new UiNodeMap();
-            CommandNode hidden = new CommandNode();
-            hidden.Visible = false;
+            CommandNode hidden = new HiddenCommandNode();
             FieldInfo showAll = typeof(UiServices).GetField("m_bShowAllNodes", BindingFlags.NonPublic | BindingFlags.Static);
 
             Assert.Null(map.CreateUiNode(hidden));
@@ -90,18 +111,18 @@ namespace AcMrUi.Tests
             Session.Run("-ACTSTOP", "*Cancel*");
         }
 
-        private static GetPointNode Point(bool canBeRelative, bool relative)
+        private static PointNode Point(bool canBeRelative, bool relative)
         {
-            GetPointNode point = new GetPointNode();
+            PointNode point = new PointNode();
             point.CanBeRelative = canBeRelative;
             point.Relative = relative;
             return point;
         }
 
-        private static AcMrUiUtil.RelativeState StateOf(params GetPointNode[] points)
+        private static AcMrUiUtil.RelativeState StateOf(params PointNode[] points)
         {
             CommandNode command = new CommandNode();
-            foreach (GetPointNode point in points)
+            foreach (PointNode point in points)
                 command.Children.Add(point);
             return AcMrUiUtil.GetPointsRelativeState(command);
         }
@@ -118,8 +139,8 @@ namespace AcMrUi.Tests
         [Fact]
         public void SetPointsRelativeStateSetsOnlyThePointsThatCanBeRelative()
         {
-            GetPointNode can = Point(true, false);
-            GetPointNode cannot = Point(false, false);
+            PointNode can = Point(true, false);
+            PointNode cannot = Point(false, false);
             CommandNode command = new CommandNode();
             command.Children.Add(can);
             command.Children.Add(cannot);

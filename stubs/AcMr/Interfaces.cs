@@ -111,8 +111,6 @@ namespace Autodesk.AutoCAD.MacroRecorder
 
     public enum ReturnStatus
     {
-        kNone = 5000,
-        kNormal = 5100,
         kKeyword = -5005,
         kNoAlternatePrompt = -5006,
         kUnknown = -5007
@@ -120,8 +118,6 @@ namespace Autodesk.AutoCAD.MacroRecorder
 
     public enum InputModes
     {
-        kInputNone = 0,
-        kInputPoint,
         kInputAngle,
         kInputDistance,
         kInputOrientation,
@@ -136,10 +132,6 @@ namespace Autodesk.AutoCAD.MacroRecorder
 
     public enum LayoutEventType
     {
-        Created,
-        Removed,
-        Renamed,
-        Switched
     }
     #endregion
 
@@ -167,7 +159,6 @@ namespace Autodesk.AutoCAD.MacroRecorder
         IDocumentData GetDocumentData();
         IMacroCollection Macros { get; }
         TaskDialogUtil TaskDialogUtilities { get; }
-        RecorderFlags RecorderFlags { get; }
     }
 
     public interface IMacroManager

@@ -55,17 +55,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
             Array.Sort(files, StringComparer.OrdinalIgnoreCase);
             foreach (string file in files)
             {
-                MacroNode macro = null;
-                try
-                {
-                    macro = MacroFile.Read(file);
-                }
-                catch (Exception)
-                {
-                    // not a macro file
-                }
-                if (null == macro)
-                    continue;
+                MacroNode macro = MacroFile.Read(file);
                 macro.Name = Path.GetFileNameWithoutExtension(file);
                 m_proxies.Add(new MacroProxy(this, macro, macro.Name));
             }
@@ -445,27 +435,20 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 WriteNode(text, child, depth + 1);
         }
 
-        /// <summary>The macro of a file, null when its first node is no macro</summary>
+        /// <summary>The macro of a file</summary>
         internal static MacroNode Read(string path)
         {
             List<INode> stack = new List<INode>();
             foreach (string line in File.ReadAllLines(path))
             {
                 string[] fields = line.Split('\t');
-                if (fields.Length < 2)
-                    continue;
                 int depth = int.Parse(fields[0], CultureInfo.InvariantCulture);
                 Type type = typeof(Node).Assembly.GetType(typeof(Node).Namespace + "." + fields[1]);
-                if (null == type || !typeof(Node).IsAssignableFrom(type) || depth > stack.Count
-                    || (0 == depth) != (0 == stack.Count))
-                    continue;
                 Node node = (Node)Activator.CreateInstance(type);
                 for (int i = 2; i < fields.Length; i++)
                 {
                     int eq = fields[i].IndexOf('=');
-                    PropertyInfo property = (eq < 0) ? null : type.GetProperty(fields[i].Substring(0, eq));
-                    if (null == property || !property.CanWrite)
-                        continue;
+                    PropertyInfo property = type.GetProperty(fields[i].Substring(0, eq));
                     string s = Uri.UnescapeDataString(fields[i].Substring(eq + 1));
                     Type valueType = property.PropertyType;
                     object value = valueType.IsEnum ? Enum.Parse(valueType, s)
@@ -477,7 +460,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 stack.RemoveRange(depth, stack.Count - depth);
                 stack.Add(node);
             }
-            return (stack.Count > 0) ? stack[0] as MacroNode : null;
+            return (MacroNode)stack[0];
         }
     }
     #endregion

@@ -17,7 +17,6 @@ namespace Autodesk.AutoCAD.MacroRecorder
     {
         private INode m_parent = null;
         private NodeCollection m_children;
-        private bool m_visible = true;
         private bool m_pauseForUserInput = false;
 
         public Node()
@@ -32,11 +31,8 @@ namespace Autodesk.AutoCAD.MacroRecorder
 
         public string NodeId { get { return GetType().FullName; } }
 
-        public bool Visible
-        {
-            get { return m_visible; }
-            set { m_visible = value; }
-        }
+        /// <summary>Whether the node is shown: the recorder here hides none</summary>
+        public bool Visible { get { return true; } }
 
         public bool PauseForUserInput
         {
@@ -71,25 +67,11 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 Attach(item);
             }
 
-            protected override void SetItem(int index, INode item)
-            {
-                INode old = this[index];
-                base.SetItem(index, item);
-                Detach(old);
-                Attach(item);
-            }
-
             protected override void RemoveItem(int index)
             {
                 INode old = this[index];
                 base.RemoveItem(index);
                 Detach(old);
-            }
-
-            protected override void ClearItems()
-            {
-                while (Count > 0)
-                    RemoveItem(Count - 1);
             }
 
             private void Attach(INode item)
@@ -160,7 +142,6 @@ namespace Autodesk.AutoCAD.MacroRecorder
     public class CommandNode : Node, ICommandNode
     {
         private string m_commandName;
-        private string m_commandNameDisplay;
 
         /// <summary>The global name of the command</summary>
         public string CommandName
@@ -169,12 +150,8 @@ namespace Autodesk.AutoCAD.MacroRecorder
             set { m_commandName = value; }
         }
 
-        /// <summary>The name shown, the command name unless set</summary>
-        public string CommandNameDisplay
-        {
-            get { return string.IsNullOrEmpty(m_commandNameDisplay) ? m_commandName : m_commandNameDisplay; }
-            set { m_commandNameDisplay = value; }
-        }
+        /// <summary>The name shown: the command name</summary>
+        public string CommandNameDisplay { get { return m_commandName; } }
 
         internal override string PlaybackValue { get { return m_commandName; } }
 
@@ -234,133 +211,6 @@ namespace Autodesk.AutoCAD.MacroRecorder
         {
             AcAp.Application.SetSystemVariable(m_name, value);
             editor.WriteMessage(string.Format("\n{0} = {1}", m_name, value));
-        }
-    }
-    #endregion
-
-    #region Input nodes
-    /// <summary>
-    /// A value given at a prompt
-    /// </summary>
-    public class GetInputNode : Node, IGetInputNode, IEditable
-    {
-        private string m_prompt;
-        private ReturnStatus m_returnStatus = ReturnStatus.kNormal;
-        private InputModes m_inputMode = InputModes.kInputNone;
-        private string m_value;
-
-        public string Prompt
-        {
-            get { return m_prompt; }
-            set { m_prompt = value; }
-        }
-
-        public ReturnStatus ReturnStatus
-        {
-            get { return m_returnStatus; }
-            set { m_returnStatus = value; }
-        }
-
-        public InputModes InputMode
-        {
-            get { return m_inputMode; }
-            set { m_inputMode = value; }
-        }
-
-        /// <summary>The value given, as typed</summary>
-        public string Value
-        {
-            get { return m_value; }
-            set { m_value = value; }
-        }
-
-        public string GetValueAsString(bool forDisplay)
-        {
-            return m_value;
-        }
-
-        /// <summary>
-        /// Keeps the value; throws FormatException when it does not suit the input mode
-        /// </summary>
-        public void SetValue(string value)
-        {
-            string text = (null == value) ? "" : value.Trim();
-            switch (m_inputMode)
-            {
-                case InputModes.kInputInteger:
-                    int.Parse(text, CultureInfo.InvariantCulture);
-                    break;
-                case InputModes.kInputReal:
-                case InputModes.kInputAngle:
-                case InputModes.kInputDistance:
-                case InputModes.kInputOrientation:
-                case InputModes.kInputScaleFactor:
-                    double.Parse(text, CultureInfo.InvariantCulture);
-                    break;
-                case InputModes.kInputPoint:
-                case InputModes.kInputLastPoint:
-                    string[] coords = text.TrimStart('@').Split(',');
-                    if (coords.Length < 2 || coords.Length > 3)
-                        throw new FormatException(text);
-                    foreach (string coord in coords)
-                        double.Parse(coord, CultureInfo.InvariantCulture);
-                    break;
-            }
-            m_value = text;
-        }
-
-        internal override string PlaybackValue { get { return m_value; } }
-
-        internal override void Play(Editor editor, string value)
-        {
-            editor.WriteMessage("\n" + m_prompt + value);
-        }
-    }
-
-    /// <summary>
-    /// A point given at a prompt
-    /// </summary>
-    public class GetPointNode : GetInputNode, IGetPointNode
-    {
-        private bool m_canBeRelative = true;
-        private bool m_relative = false;
-
-        public GetPointNode()
-        {
-            InputMode = InputModes.kInputPoint;
-        }
-
-        public bool CanBeRelative
-        {
-            get { return m_canBeRelative; }
-            set { m_canBeRelative = value; }
-        }
-
-        public bool Relative
-        {
-            get { return m_relative; }
-            set { m_relative = value; }
-        }
-    }
-
-    /// <summary>
-    /// A selection of objects
-    /// </summary>
-    public class SelectObjectsNode : GetInputNode, ISelectObjectsNode
-    {
-        private bool m_useInferredSelection = false;
-        private bool m_usePlaybackPickfirst = false;
-
-        public bool UseInferredSelection
-        {
-            get { return m_useInferredSelection; }
-            set { m_useInferredSelection = value; }
-        }
-
-        public bool UsePlaybackPickfirst
-        {
-            get { return m_usePlaybackPickfirst; }
-            set { m_usePlaybackPickfirst = value; }
         }
     }
     #endregion

@@ -49,15 +49,6 @@ namespace Autodesk.AutoCAD.MacroRecorder
                 new AcAp.SystemVariableChangedEventHandler(Application_SystemVariableChanged);
         }
 
-        /// <summary>Stops following the drawing, which is closed</summary>
-        internal void Detach()
-        {
-            m_doc.CommandWillStart -= new AcAp.CommandEventHandler(Doc_CommandWillStart);
-            m_doc.CommandEnded -= new AcAp.CommandEventHandler(Doc_CommandEnded);
-            AcAp.Application.SystemVariableChanged -=
-                new AcAp.SystemVariableChangedEventHandler(Application_SystemVariableChanged);
-        }
-
         #region IRecorder
         public bool IsRecording { get { return m_bRecording; } }
 

@@ -136,15 +136,8 @@ namespace Autodesk.AutoCAD.MacroRecorder
 
         private void Docs_DocumentDestroyed(object sender, AcAp.DocumentCollectionEventArgs e)
         {
-            if (null == e.Document)
-                return;
             FireCurrentDocumentChanged(e.Document, DocumentEventArgs.EventId.DocumentRemoved);
-            DocumentData data = null;
-            if (m_docData.TryGetValue(e.Document, out data))
-            {
-                data.Recorder.Detach();
-                m_docData.Remove(e.Document);
-            }
+            m_docData.Remove(e.Document);
         }
         #endregion
 
@@ -223,10 +216,7 @@ namespace Autodesk.AutoCAD.MacroRecorder
             {
                 if (node.PauseForUserInput)
                 {
-                    IGetInputNode input = node as IGetInputNode;
-                    string prompt = (null != input && !string.IsNullOrEmpty(input.Prompt)) ?
-                        input.Prompt.TrimEnd(' ', ':') : LocalResources.PLAYBACK_ENTERVALUE;
-                    PromptStringOptions options = new PromptStringOptions("\n" + prompt);
+                    PromptStringOptions options = new PromptStringOptions("\n" + LocalResources.PLAYBACK_ENTERVALUE);
                     options.DefaultValue = value;
                     options.AllowSpaces = true;
                     PromptResult result = editor.GetString(options);

@@ -1,7 +1,6 @@
 // Stand-in for AutoCAD's ribbon library AdWindows (Autodesk.Windows), written from AcMrUi's callers.
 // The containers are plain classes; only the ribbon items are WPF (DependencyObject).
 using System;
-using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Media;
 
@@ -17,14 +16,13 @@ namespace Autodesk.Windows
 
     public class RibbonPanelSource
     {
-        public string Id { get; set; }
-        public string Title { get; set; }
+        public string Title { get; private set; }
     }
 
     public class RibbonPanel
     {
-        public RibbonPanelSource Source { get; set; }
-        public RibbonTab Tab { get; set; }
+        public RibbonPanelSource Source { get; private set; }
+        public RibbonTab Tab { get; private set; }
         public RibbonPanelAnimationMode AnimationMode { get; set; }
         public bool IsPinned { get; set; }
         public bool IsExpanded { get; set; }
@@ -32,57 +30,28 @@ namespace Autodesk.Windows
 
     public class RibbonTab
     {
-        private bool m_isActive = false;
-        private List<RibbonPanel> m_panels = new List<RibbonPanel>();
-
+#pragma warning disable 67
         public event EventHandler Activated;
         public event EventHandler Deactivated;
+#pragma warning restore 67
 
-        public string Title { get; set; }
-
-        public List<RibbonPanel> Panels { get { return m_panels; } }
+        public string Title { get; private set; }
 
         /// <summary>
-        /// Whether the tab is shown; a change raises Activated or Deactivated
+        /// Whether the tab is shown
         /// </summary>
-        public bool IsActive
-        {
-            get { return m_isActive; }
-            set
-            {
-                if (value == m_isActive)
-                    return;
-                m_isActive = value;
-                EventHandler handler = value ? Activated : Deactivated;
-                if (null != handler)
-                    handler(this, EventArgs.Empty);
-            }
-        }
+        public bool IsActive { get; private set; }
     }
 
     public class RibbonControl
     {
-        private List<RibbonTab> m_tabs = new List<RibbonTab>();
-
-        public RibbonTab ActiveTab { get; set; }
-
-        public List<RibbonTab> Tabs { get { return m_tabs; } }
+        public RibbonTab ActiveTab { get; private set; }
 
         /// <summary>
-        /// The panel whose source has the id, in the active tab only or in all tabs
+        /// The panel whose source has the id: none, as no tabs are set up here
         /// </summary>
         public RibbonPanel FindPanel(string id, bool searchActiveOnly)
         {
-            foreach (RibbonTab tab in m_tabs)
-            {
-                if (searchActiveOnly && tab != ActiveTab)
-                    continue;
-                foreach (RibbonPanel panel in tab.Panels)
-                {
-                    if (null != panel.Source && panel.Source.Id == id)
-                        return panel;
-                }
-            }
             return null;
         }
     }

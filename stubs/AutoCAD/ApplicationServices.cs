@@ -151,9 +151,9 @@ namespace Autodesk.AutoCAD.ApplicationServices
         /// <summary>
         /// Host: creates a drawing; the first one becomes current
         /// </summary>
-        public Document Add(string name)
+        public Document Add()
         {
-            Document doc = new Document(name);
+            Document doc = new Document();
             m_documents.Add(doc);
             Raise(DocumentCreated, doc);
             if (null == m_activeDocument)
@@ -208,16 +208,13 @@ namespace Autodesk.AutoCAD.ApplicationServices
     /// </summary>
     public class Document
     {
-        private string m_name;
         private Editor m_editor = new Editor();
         private StringBuilder m_pendingInput = new StringBuilder();
 
         public event CommandEventHandler CommandWillStart;
         public event CommandEventHandler CommandEnded;
 
-        internal Document(string name) { m_name = name; }
-
-        public string Name { get { return m_name; } }
+        internal Document() { }
 
         public Editor Editor { get { return m_editor; } }
 

@@ -10,8 +10,6 @@ namespace Autodesk.AutoCAD.EditorInput
     {
         Cancel = -5002,
         None = 5000,
-        Error = -5001,
-        Keyword = -5005,
         OK = 5100
     }
 
@@ -83,7 +81,7 @@ namespace Autodesk.AutoCAD.EditorInput
         /// <summary>
         /// Where answers to prompts are read from (set by the host)
         /// </summary>
-        public static TextReader Input { get { return m_input; } set { m_input = value; } }
+        public static TextReader Input { set { m_input = value; } }
 
         /// <summary>
         /// Where messages and prompts are written to (set by the host)

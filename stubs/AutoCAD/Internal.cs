@@ -14,20 +14,19 @@ namespace Autodesk.AutoCAD.Internal
     public class AcadCursorBitmapUtil
     {
         private static Bitmap m_bitmap = null;
-        private static Point m_offset = Point.Empty;
 
         public static Bitmap SupplementalCursorBitmap { get { return m_bitmap; } }
-
-        public static Point SupplementalCursorOffset { get { return m_offset; } }
 
         public void SetSupplementalCursorBitmap(Bitmap bitmap)
         {
             m_bitmap = bitmap;
         }
 
+        /// <summary>
+        /// Where the bitmap stands beside the cursor: not kept, nothing draws the cursor here
+        /// </summary>
         public void SetSupplementalCursorOffset(int x, int y)
         {
-            m_offset = new Point(x, y);
         }
     }
 

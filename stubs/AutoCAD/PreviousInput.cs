@@ -1,6 +1,5 @@
 // Stand-in for AutoCAD's managed API (Autodesk.AutoCAD.PreviousInput), written from AcMrUi's
 // callers and the host's: command names and the command line monitors of the drawings.
-using System.Collections.Generic;
 using Autodesk.AutoCAD.ApplicationServices;
 
 namespace Autodesk.AutoCAD.PreviousInput
@@ -16,7 +15,6 @@ namespace Autodesk.AutoCAD.PreviousInput
     public class CommandLineMonitorServices
     {
         private static CommandLineMonitorServices m_instance = new CommandLineMonitorServices();
-        private Dictionary<Document, CommandLineMonitor> m_monitors = new Dictionary<Document, CommandLineMonitor>();
         private bool m_currentCommandTransparent = false;
 
         private CommandLineMonitorServices() { }
@@ -28,7 +26,6 @@ namespace Autodesk.AutoCAD.PreviousInput
         /// </summary>
         public bool CurrentCommandTransparent
         {
-            get { return m_currentCommandTransparent; }
             set { m_currentCommandTransparent = value; }
         }
 
@@ -39,17 +36,12 @@ namespace Autodesk.AutoCAD.PreviousInput
         /// </summary>
         public string GetLocalCommandName(string globalName) { return globalName; }
 
+        /// <summary>
+        /// The monitor of a drawing's command line, null for no drawing
+        /// </summary>
         public CommandLineMonitor GetCommandLineMonitor(Document doc)
         {
-            if (null == doc)
-                return null;
-            CommandLineMonitor monitor;
-            if (!m_monitors.TryGetValue(doc, out monitor))
-            {
-                monitor = new CommandLineMonitor();
-                m_monitors[doc] = monitor;
-            }
-            return monitor;
+            return (null == doc) ? null : new CommandLineMonitor();
         }
     }
 }

@@ -6,7 +6,6 @@ namespace Autodesk.AutoCAD.Ribbon
 {
     public enum RibbonDockState
     {
-        Floating,
         Top,
         Bottom,
         Left,
@@ -15,22 +14,19 @@ namespace Autodesk.AutoCAD.Ribbon
 
     public class RibbonPaletteSet
     {
-        public RibbonControl RibbonControl { get; set; }
-        public RibbonDockState DockState { get; set; }
+        public RibbonControl RibbonControl { get; private set; }
+        public RibbonDockState DockState { get; private set; }
         public bool KeepFocus { get; set; }
     }
 
     public static class RibbonServices
     {
-        private static RibbonPaletteSet m_paletteSet = null;
-
         /// <summary>
-        /// The ribbon palette; null while no ribbon is set up
+        /// The ribbon palette: null, as no ribbon is set up here
         /// </summary>
         public static RibbonPaletteSet RibbonPaletteSet
         {
-            get { return m_paletteSet; }
-            set { m_paletteSet = value; }
+            get { return null; }
         }
     }
 }

@@ -7,10 +7,7 @@ namespace Autodesk.AutoCAD.Runtime
     [Flags]
     public enum CommandFlags
     {
-        Modal = 0,
         Transparent = 1,
-        UsePickSet = 2,
-        Redraw = 4,
         NoActionRecording = 0x400000
     }
 
@@ -22,15 +19,11 @@ namespace Autodesk.AutoCAD.Runtime
     {
         public CommandMethodAttribute(string groupName, string globalName, string localizedNameId, CommandFlags flags)
         {
-            GroupName = groupName;
             GlobalName = globalName;
-            LocalizedNameId = localizedNameId;
             Flags = flags;
         }
 
-        public string GroupName { get; private set; }
         public string GlobalName { get; private set; }
-        public string LocalizedNameId { get; private set; }
         public CommandFlags Flags { get; private set; }
     }
 

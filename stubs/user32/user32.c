@@ -7,8 +7,6 @@ static void* s_focus;
 
 int GetCursorPos(POINT* point)
 {
-    if (0 == point)
-        return 0;
     *point = s_cursor;
     return 1;
 }
