@@ -64,7 +64,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             }
 
             IUiNode selectedNode = null;
-            if (null != doc.DisplayState)
+            if (null != doc && null != doc.DisplayState)
                 selectedNode = doc.DisplayState.SelectedNode as IUiNode;
             if (ea.Id == StateChangeEvent.SelectedNodeChanged||
                 ea.Id == StateChangeEvent.Reset)

@@ -100,6 +100,8 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             m_recServices.Macros.MacroCollectionModified -=
                 new MacroNameCollectionEventHandler(
                     recServices_MacroCollectionModified);
+            m_recServices.Macros.MacroMRUListModified -=
+                new MacroMRUListEventHandler(Macros_MacroMRUListModified);
 
             AcAp.Application.SystemVariableChanged -=
                 new SysvarEventHandler(Application_SystemVariableChanged);

@@ -140,7 +140,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                         {
                             // rename case
 
-                            FileInfo fi = new FileInfo(oldProxy.PathName);
+                            FileInfo fi = new FileInfo(null != oldProxy ? oldProxy.PathName : MacroManager.GetDefaultSavePath(m_tbName.Text));
                             ras.TaskDialogUtilities.FileNameAlreadyExists(true, this, fi.Name, fi.FullName);
                             FocusName();
                             return;

@@ -411,7 +411,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 if (string.Compare(str, strMacroName, true) == 0)
                 {
                     //  remove this item
-                    m_macrolist.Remove(str);
+                    m_macrolist.RemoveAt(i);
                     // if no list was selected, set the first list item. 
                     if (this.SelectedMacro == null)
                         ActivateDefaultMarco();
