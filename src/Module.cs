@@ -20,7 +20,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 if (null == m_resources)
                 {
                     m_resources = (ResourceDictionary)Application.LoadComponent(
-                        new Uri("/AcMrUi;component/AcMrUiWpf/Resources.xaml", UriKind.Relative));
+                        new Uri("/AcMrUi;component/Resources.xaml", UriKind.Relative));
                 }
                 return m_resources;
             }
