@@ -26,7 +26,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         #endregion
 
         #region cursor Operation
-        private static Autodesk.AutoCAD.Internal.AcadCursorBitmapUtil m_CursorSetUitl = new Autodesk.AutoCAD.Internal.AcadCursorBitmapUtil();
+        private static Autodesk.AutoCAD.Internal.AcadCursorBitmapUtil m_cursorSetUtil = new Autodesk.AutoCAD.Internal.AcadCursorBitmapUtil();
         private static System.Drawing.Bitmap m_recordingCursor = null;
         private static System.Drawing.Bitmap m_playingbackCursor = null;
         private static bool m_bHasSetPlayingbackCursor = false;
@@ -44,12 +44,12 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 {
                     m_playingbackCursor = LocalResources.PlayingbackCursorIcon;
                 }
-                m_CursorSetUitl.SetSupplementalCursorBitmap(m_playingbackCursor);
-                m_CursorSetUitl.SetSupplementalCursorOffset(8, -29);
+                m_cursorSetUtil.SetSupplementalCursorBitmap(m_playingbackCursor);
+                m_cursorSetUtil.SetSupplementalCursorOffset(8, -29);
             }
             else
             {
-                m_CursorSetUitl.SetSupplementalCursorBitmap(null);
+                m_cursorSetUtil.SetSupplementalCursorBitmap(null);
                 m_bHasSetPlayingbackCursor = false;
             }
         }
@@ -92,8 +92,8 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 {
                     m_recordingCursor = LocalResources.RecordingCursorIcon;
                 }
-                m_CursorSetUitl.SetSupplementalCursorBitmap(m_recordingCursor);
-                m_CursorSetUitl.SetSupplementalCursorOffset(8, -29);
+                m_cursorSetUtil.SetSupplementalCursorBitmap(m_recordingCursor);
+                m_cursorSetUtil.SetSupplementalCursorOffset(8, -29);
 
                 AcMrUiUtil.ShowRecorderPanel(RecordingMode.Recording);
 
@@ -132,7 +132,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 return;
             }
 
-            m_CursorSetUitl.SetSupplementalCursorBitmap(null);
+            m_cursorSetUtil.SetSupplementalCursorBitmap(null);
 
             macRec.StopRecording();
 
@@ -166,7 +166,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 return;
             }
 
-            m_CursorSetUitl.SetSupplementalCursorBitmap(null);
+            m_cursorSetUtil.SetSupplementalCursorBitmap(null);
             macRec.StopRecording();
 
             Autodesk.AutoCAD.MacroRecorder.IMacroNode saveNode = macRec.RootNode as Autodesk.AutoCAD.MacroRecorder.IMacroNode;
@@ -509,7 +509,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             return def;
         }
 
-        private static string PromptForKeywords(string question, string keywords, string defKeywrod)
+        private static string PromptForKeywords(string question, string keywords, string defKeyword)
         {
             Document doc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
             if (null == doc)
@@ -523,7 +523,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             try
             {
                 pKeys.SetMessageAndKeywords(question, keywords);
-                pKeys.Keywords.Default = defKeywrod;
+                pKeys.Keywords.Default = defKeyword;
                 pRes = editor.GetKeywords(pKeys);
             }
             catch
@@ -539,7 +539,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             else if (PromptStatus.Cancel == pRes.Status)
                 return "Cancel";
 
-            return defKeywrod;
+            return defKeyword;
         }
 
         private static void WriteMessage(string message, params object[] items)

@@ -66,12 +66,12 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             if (String.IsNullOrEmpty(m_macroname))
                 return;
 
-            Document doc1 = AcAp.DocumentManager.MdiActiveDocument;
-            if (null != doc1)
+            Document activeDoc = AcAp.DocumentManager.MdiActiveDocument;
+            if (null != activeDoc)
             {
                 if (RibbonServices.RibbonPaletteSet != null)
                     RibbonServices.RibbonPaletteSet.KeepFocus = false;
-                RibbonItemCmdHelper.RibbonItemSendStringToExecute(doc1, m_macroname + "\n", true, false, true);
+                RibbonItemCmdHelper.RibbonItemSendStringToExecute(activeDoc, m_macroname + "\n", true, false, true);
             }
         }
     }

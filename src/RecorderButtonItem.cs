@@ -77,26 +77,26 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             RecordingMode CM = doc.Mode;
             if (CM == RecordingMode.Idle)
             {
-                Document doc1 = AcAp.DocumentManager.MdiActiveDocument;
-                if (null != doc1)
+                Document activeDoc = AcAp.DocumentManager.MdiActiveDocument;
+                if (null != activeDoc)
                 {
-                    RibbonItemCmdHelper.RibbonItemSendStringToExecute(doc1, "_ACTRECORD\n", true, false, true);
+                    RibbonItemCmdHelper.RibbonItemSendStringToExecute(activeDoc, "_ACTRECORD\n", true, false, true);
                 }
             }
             else if (CM == RecordingMode.Recording)
             {
-                Document doc1 = AcAp.DocumentManager.MdiActiveDocument;
-                if (null != doc1)
+                Document activeDoc = AcAp.DocumentManager.MdiActiveDocument;
+                if (null != activeDoc)
                 {
-                    RibbonItemCmdHelper.RibbonItemSendStringToExecute(doc1, "'_ACTSTOP\n", true, false, true);
+                    RibbonItemCmdHelper.RibbonItemSendStringToExecute(activeDoc, "'_ACTSTOP\n", true, false, true);
                 }
             }
             else if (CM == RecordingMode.Playback)
             {
-                Document doc1 = AcAp.DocumentManager.MdiActiveDocument;
-                if (null != doc1)
+                Document activeDoc = AcAp.DocumentManager.MdiActiveDocument;
+                if (null != activeDoc)
                 {
-                    MacroRecorder.Util.SendStringToExecuteHelper(doc1, ((char)3).ToString(),true, false, false);
+                    MacroRecorder.Util.SendStringToExecuteHelper(activeDoc, ((char)3).ToString(),true, false, false);
                 }
             }
             this.IsEnabled = ((RecorderServices.Instance().RecorderFlags & RecorderFlags.Paused) == 0);

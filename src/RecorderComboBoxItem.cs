@@ -277,10 +277,10 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 case MacroProxyModifiedEventArgs.EventId.Modified:
                     if (this.SelectedMacro != null)
                     {
-                        IMacroNode macroRemoved;
-                        macroRemoved = UiServices.Instance().RecorderServices.Macros.
+                        IMacroNode selectedMacro;
+                        selectedMacro = UiServices.Instance().RecorderServices.Macros.
                             GetMacro(SelectedMacro, false);
-                        UiServices.Instance().SetDisplayState(macroRemoved);
+                        UiServices.Instance().SetDisplayState(selectedMacro);
                     }
                     else
                     {
@@ -316,7 +316,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                         m_macrolist.Insert(nIndex + 1, CreateComboBoxSeparator());
                     if (nIndex == 0)
                     {
-                        ActivateDefaultMarco();
+                        ActivateDefaultMacro();
                     }
                     break;
 
@@ -353,7 +353,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         }
         #endregion
 
-        internal void ActivateDefaultMarco()
+        internal void ActivateDefaultMacro()
         {
             if (m_macrolist.Count > 0)
                 this.SelectedMacro = m_macrolist[0] as string;
@@ -373,7 +373,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
 
                     // if no list was selected, set the first list item. 
                     if (this.SelectedMacro == null)
-                        ActivateDefaultMarco();
+                        ActivateDefaultMacro();
                     break;
                 }
             }
@@ -414,7 +414,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                     m_macrolist.RemoveAt(i);
                     // if no list was selected, set the first list item. 
                     if (this.SelectedMacro == null)
-                        ActivateDefaultMarco();
+                        ActivateDefaultMacro();
                     return true;
                 }
             }

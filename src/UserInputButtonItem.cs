@@ -108,10 +108,10 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                    this.IsChecked = true;
                    return;
                }
-               Document doc1 = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
-               if (null != doc1)
+               Document activeDoc = Autodesk.AutoCAD.ApplicationServices.Application.DocumentManager.MdiActiveDocument;
+               if (null != activeDoc)
                {
-                   RibbonItemCmdHelper.RibbonItemSendStringToExecute(doc1, "'_ACTUSERINPUT\n", true, false, true);
+                   RibbonItemCmdHelper.RibbonItemSendStringToExecute(activeDoc, "'_ACTUSERINPUT\n", true, false, true);
                }
            }
            else

@@ -76,10 +76,10 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
 
             if (idocData.MacroRecorder.IsRecording)
             {
-                Document doc1 = AcAp.DocumentManager.MdiActiveDocument;
-                if (null != doc1)
+                Document activeDoc = AcAp.DocumentManager.MdiActiveDocument;
+                if (null != activeDoc)
                 {
-                    RibbonItemCmdHelper.RibbonItemSendStringToExecute(doc1, "'_ACTUSERMESSAGE\n", true, false, true);
+                    RibbonItemCmdHelper.RibbonItemSendStringToExecute(activeDoc, "'_ACTUSERMESSAGE\n", true, false, true);
                 }
             }
             else
