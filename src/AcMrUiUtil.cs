@@ -27,17 +27,13 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
 
         internal static void AddMessageNode(string message, IUiNode uiNode)
         {
-            IRecorderServices ras;
-            ras = RecorderServices.Instance();
-            IDocumentData dd;
-            dd = ras.GetDocumentData();
-            IRecorder actRec;
-            actRec = dd.MacroRecorder;
+            IRecorderServices ras = RecorderServices.Instance();
+            IDocumentData dd = ras.GetDocumentData();
+            IRecorder actRec = dd.MacroRecorder;
             if (!DebugUtil.Verify(actRec != null && actRec.RootNode != null))
                 return;
 
-            UserMessageNode msgNode;
-            msgNode = new UserMessageNode();
+            UserMessageNode msgNode = new UserMessageNode();
             msgNode.Message = message;
 
             INode parentToAdd = null;
@@ -92,8 +88,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             if (node == null)
                 return RelativeState.NonePointsCanRelative;
 
-            RelativeState ret;
-            ret = RelativeState.NonePointsCanRelative;
+            RelativeState ret = RelativeState.NonePointsCanRelative;
             IGetPointNode getPtNode = node as IGetPointNode;
             if (getPtNode != null && getPtNode.CanBeRelative)
             {
@@ -188,8 +183,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
 
         internal static void StartRecorderPanelAnimation(RecordingMode mode)
         {
-            RibbonPanel panel;
-            panel = GetActionRecorderPanel();
+            RibbonPanel panel = GetActionRecorderPanel();
             if (null == panel)
                 return;
 
@@ -224,8 +218,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                    ((mode == RecordingMode.Recording) &&
                    ((nACTUI & 2) == 2)))
             {
-                RibbonPanel panel;
-                panel = GetActionRecorderPanel();
+                RibbonPanel panel = GetActionRecorderPanel();
                 if (null == panel)
                     return;
 
@@ -260,8 +253,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 {
                     if (key.GetValueKind(name) == Microsoft.Win32.RegistryValueKind.String)
                     {
-                        string strTemp;
-                        strTemp = key.GetValue(name) as string;
+                        string strTemp = key.GetValue(name) as string;
                         if (!DebugUtil.Verify(!string.IsNullOrEmpty(strTemp)))
                             continue;
 

@@ -112,8 +112,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 return;
             }
 
-            RecordingMode modeNew;
-            modeNew = RecordingMode.Idle;
+            RecordingMode modeNew = RecordingMode.Idle;
             UIDocData docData = UiServices.Instance().GetDocData();
             if (docData != null)
                 modeNew = docData.Mode;
@@ -123,8 +122,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
             {
                 if (modeNew != RecordingMode.Recording)
                 {
-                    UiMacroNode node;
-                    node = ea.NewState.UiMacroNode;
+                    UiMacroNode node = ea.NewState.UiMacroNode;
 
                     if (null == node)
                     {
@@ -152,8 +150,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             m_macrolist.Clear();
 
-            IMacroCollection macros;
-            macros = UiServices.Instance().RecorderServices.Macros;
+            IMacroCollection macros = UiServices.Instance().RecorderServices.Macros;
 
             foreach (string strName in macros.MRUList)
             {
@@ -239,7 +236,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                     object senderNode, 
                     MacroProxyModifiedEventArgs ea)
         {
-            if (!DebugUtil.Verify(null != (object)ea))
+            if (!DebugUtil.Verify(null != ea))
                 return;
 
             //
@@ -277,8 +274,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 case MacroProxyModifiedEventArgs.EventId.Modified:
                     if (this.SelectedMacro != null)
                     {
-                        IMacroNode selectedMacro;
-                        selectedMacro = UiServices.Instance().RecorderServices.Macros.
+                        IMacroNode selectedMacro = UiServices.Instance().RecorderServices.Macros.
                             GetMacro(SelectedMacro, false);
                         UiServices.Instance().SetDisplayState(selectedMacro);
                     }
@@ -296,15 +292,14 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         private void macroMgr_MacroMRUListModified(object sender,
                 MacroMRUListEventArgs ea)
         {
-            if (!DebugUtil.Verify(null != (object)ea))
+            if (!DebugUtil.Verify(null != ea))
                 return;
 
             switch (ea.Id)
             {
                 case MacroMRUListEventArgs.EventId.Added:
 
-                    int nIndex;
-                    nIndex = UiServices.Instance().RecorderServices.Macros.MRUList.IndexOf(ea.MacroName);
+                    int nIndex = UiServices.Instance().RecorderServices.Macros.MRUList.IndexOf(ea.MacroName);
                     if (!DebugUtil.Verify(-1 != nIndex))
                     {
                         return;

@@ -328,7 +328,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                return Module.Resources["treeTopNode"] as Object;
+                return Module.Resources["treeTopNode"];
             }
         }
     }
@@ -390,7 +390,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                return Module.Resources["treeCommand"] as Object;
+                return Module.Resources["treeCommand"];
             }
         }
     }
@@ -518,40 +518,40 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                     node.ReturnStatus == ReturnStatus.kUnknown)
                 {
                     // No input actually returned.  Just a keyword match or no prompt
-                    return Module.Resources["treePromptInteractionAndKeyword"] as Object;
+                    return Module.Resources["treePromptInteractionAndKeyword"];
                 }
                 
                 switch (node.InputMode)
                 {
                     case InputModes.kInputAngle:
-                        icon = Module.Resources["treeAngle"] as Object;
+                        icon = Module.Resources["treeAngle"];
                         break;
                     case InputModes.kInputDistance:
-                        icon = Module.Resources["treeDistance"] as Object;
+                        icon = Module.Resources["treeDistance"];
                         break;
                     case InputModes.kInputOrientation:
-                        icon = Module.Resources["treeAngle"] as Object;
+                        icon = Module.Resources["treeAngle"];
                         break;
                     case InputModes.kInputScaleFactor:
-                        icon = Module.Resources["treeScaleFac"] as Object;
+                        icon = Module.Resources["treeScaleFac"];
                         break;
                     case InputModes.kInputString:
-                        icon = Module.Resources["treeString"] as Object;
+                        icon = Module.Resources["treeString"];
                         break;
                     case InputModes.kInputKeyword:
-                        icon = Module.Resources["treePromptInteractionAndKeyword"] as Object;
+                        icon = Module.Resources["treePromptInteractionAndKeyword"];
                         break;
                     case InputModes.kInputInteger:
-                        icon = Module.Resources["treeInteger"] as Object;
+                        icon = Module.Resources["treeInteger"];
                         break;
                     case InputModes.kInputReal:
-                        icon = Module.Resources["treeReal"] as Object;
+                        icon = Module.Resources["treeReal"];
                         break;
                     case InputModes.kInputLastPoint:
-                        icon = Module.Resources["treeSelResult"] as Object;
+                        icon = Module.Resources["treeSelResult"];
                         break;
                     case InputModes.kInputPlotOffset:
-                        icon = Module.Resources["treeScaleFac"] as Object;
+                        icon = Module.Resources["treeScaleFac"];
                         break;
                 }
                 return icon;
@@ -611,11 +611,11 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
 
                 if (node.Relative)
                 {
-                    icon = Module.Resources["treeRelative"] as Object;
+                    icon = Module.Resources["treeRelative"];
                 }
                 else
                 {
-                    icon = Module.Resources["treeAbsolute"] as Object;
+                    icon = Module.Resources["treeAbsolute"];
                 }
                 return icon;
                 
@@ -681,7 +681,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get 
             {
-                return Module.Resources["treeDialogNode"] as Object;
+                return Module.Resources["treeDialogNode"];
             }
         }
 
@@ -747,7 +747,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                return Module.Resources["treeViewChanges"] as Object;
+                return Module.Resources["treeViewChanges"];
             }
         }
 
@@ -793,7 +793,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                return Module.Resources["treeSelResult"] as Object;
+                return Module.Resources["treeSelResult"];
             }
         }
 
@@ -877,7 +877,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                return Module.Resources["treeSelResult"] as Object;
+                return Module.Resources["treeSelResult"];
             }
         }
     }
@@ -951,14 +951,14 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 {
                     if (selectNode.UseInferredSelection)
                     {
-                        return Module.Resources["treeInferred"] as Object;
+                        return Module.Resources["treeInferred"];
                     }
                     else if (selectNode.UsePlaybackPickfirst)
                     {
-                        return Module.Resources["treePickFirst"] as Object;
+                        return Module.Resources["treePickFirst"];
                     }
                 }
-                return Module.Resources["treeSelResult"] as Object;
+                return Module.Resources["treeSelResult"];
             }
         }
     }
@@ -1039,7 +1039,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                return Module.Resources["treePropertyNode"] as Object;
+                return Module.Resources["treePropertyNode"];
             }
         }
 
@@ -1112,7 +1112,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                return Module.Resources["treeFilterType"] as Object;
+                return Module.Resources["treeFilterType"];
             }
         }
     }
@@ -1168,7 +1168,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                return Module.Resources["treeProppal"] as Object;
+                return Module.Resources["treeProppal"];
             }
         }
     }
@@ -1240,7 +1240,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
         {
             get
             {
-                return Module.Resources["treeUserMessage"] as Object;
+                return Module.Resources["treeUserMessage"];
             }
         }
         
