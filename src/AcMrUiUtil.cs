@@ -213,10 +213,10 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 return;
 
             if ((mode == RecordingMode.Playback &&
-                   ((nACTUI & 1) == 1))
+                   ((nACTUI & (int)Preference.ExpandOnPlayback) != 0))
                     ||
                    ((mode == RecordingMode.Recording) &&
-                   ((nACTUI & 2) == 2)))
+                   ((nACTUI & (int)Preference.ExpandOnRecording) != 0)))
             {
                 RibbonPanel panel = GetActionRecorderPanel();
                 if (null == panel)
