@@ -981,7 +981,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 && !string.IsNullOrEmpty(propertyNode.Name))
             {
                 ItalicExtendedToolTip = LocalResources.VALUE_FOR;
-                string text = string.Format("{0}", propertyNode.Categories + " : " + propertyNode.Name);
+                string text = propertyNode.Categories + " : " + propertyNode.Name;
                 ExtendedToolTip = text.Replace("\t", " : ");
             }
         }

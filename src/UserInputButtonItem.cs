@@ -65,7 +65,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
 
             IUiNode selectedNode = null;
             if (null != doc && null != doc.DisplayState)
-                selectedNode = doc.DisplayState.SelectedNode as IUiNode;
+                selectedNode = doc.DisplayState.SelectedNode;
             if (ea.Id == StateChangeEvent.SelectedNodeChanged||
                 ea.Id == StateChangeEvent.Reset)
             {

@@ -87,7 +87,7 @@ namespace Autodesk.AutoCAD.MacroRecorderUi
                 IUiNode node = null;
                 UIDocData doc = UiServices.Instance().GetDocData();
                 if (null != doc && null != doc.DisplayState)
-                    node = doc.DisplayState.SelectedNode as IUiNode;
+                    node = doc.DisplayState.SelectedNode;
                 if (null == node)
                 {
                     return;
